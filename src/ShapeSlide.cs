@@ -544,11 +544,11 @@ public class ShapeSlide : MonoBehaviour
 			selectedColorScheme = 0;
 		}
 		
-		// allSpots also holds Spots destroyed when their tiles moved to the second board, so those
-		// entries may be destroyed objects.
+		// allSpots also holds Spots destroyed when their tiles moved to the second board; those are
+		// skipped.
 		foreach ( Spot s in allSpots )
 		{
-			s.UpdateToColorScheme();
+			if ( s ) s.UpdateToColorScheme();
 		}
 	}
 #endregion /////////////////////////////////////////

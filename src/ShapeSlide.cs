@@ -137,7 +137,7 @@ public class ShapeSlide : MonoBehaviour
 				// Each full unit of drag shifts every row by one cell with wrap. The tile that
 				// leaves one edge is moved dimensionSize units to the other edge, so the group's
 				// visual position and the grid agree.
-				if ( Mathf.Abs( ( wholeBoardSlideGroup.position - startWholeBoardDragPos ).x ) > 1 )
+				while ( Mathf.Abs( ( wholeBoardSlideGroup.position - startWholeBoardDragPos ).x ) > 1 )
 				{
 					for ( int y = 0; y < dimensionSize; y++ )
 					{
@@ -172,12 +172,12 @@ public class ShapeSlide : MonoBehaviour
 						}
 					}
 					
-					// Only x is reset, so leftover fractional drag carries into the next step and
-					// a vertical step is still possible on the same frame.
-					startWholeBoardDragPos = new Vector3( wholeBoardSlideGroup.position.x, startWholeBoardDragPos.y, 0 );
+					// Only x moves, by the one unit shifted, so leftover drag carries into the next
+					// step and a vertical step is still possible on the same frame.
+					startWholeBoardDragPos += Vector3.right * Mathf.Sign( ( wholeBoardSlideGroup.position - startWholeBoardDragPos ).x );
 				}
 				
-				if ( Mathf.Abs( ( wholeBoardSlideGroup.position - startWholeBoardDragPos ).y ) > 1 )
+				while ( Mathf.Abs( ( wholeBoardSlideGroup.position - startWholeBoardDragPos ).y ) > 1 )
 				{
 					for ( int x = 0; x < dimensionSize; x++ )
 					{
@@ -207,7 +207,7 @@ public class ShapeSlide : MonoBehaviour
 						}
 					}
 					
-					startWholeBoardDragPos = new Vector3( startWholeBoardDragPos.x, wholeBoardSlideGroup.position.y, 0 );
+					startWholeBoardDragPos += Vector3.up * Mathf.Sign( ( wholeBoardSlideGroup.position - startWholeBoardDragPos ).y );
 				}
 			}
 			else if ( !FakeButton.fakeButton && fakeButtonHandled )
@@ -962,6 +962,7 @@ public class Spot : MonoBehaviour
 	void EndSlide()
 	{
 		touchStartPosScreen = nullVector2;
+		slideAxis = Axis.Unspecified;
 		
 		for ( int i = slideGroup.childCount - 1; i >= 0; i-- )
 		{

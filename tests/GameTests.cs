@@ -82,6 +82,11 @@ public class GameTests
 		Assert.Same( before[ 1, 5 ], ShapeSlide.grid[ 3, 5 ] );
 		Assert.Same( before[ 0, 5 ], ShapeSlide.grid[ 2, 7 ] );
 		Assert.Same( before[ 2, 9 ], ShapeSlide.grid[ 2, 1 ] );
+
+		// A new touch on the same tile finds its axis afresh.
+		Run( "wait .2", "down -8 2", "move -6 2", "move -6 2", "up" );
+
+		Assert.Same( before[ 0, 5 ], ShapeSlide.grid[ 4, 7 ] );
 	}
 
 	[Fact]
@@ -135,14 +140,20 @@ public class GameTests
 	public void HoldingTheWholeBoardButtonShiftsEveryRowWithWrap()
 	{
 		Transform[,] before = (Transform[,])ShapeSlide.grid.Clone();
-		Run( "move -5 0", "board down", "move -3.5 0", "board up" );
+		Run( "move -5 0" );
 
-		for ( int x = 0; x < 10; x++ )
+		// The second drag, 2.5 units within one frame, shifts two cells more.
+		foreach ( ( string move, int shift ) in new[] { ( "move -3.5 0", 1 ), ( "move -1 0", 3 ) } )
 		{
-			for ( int y = 0; y < 10; y++ )
+			Run( "board down", move, "board up" );
+
+			for ( int x = 0; x < 10; x++ )
 			{
-				Assert.Same( before[ x, y ], ShapeSlide.grid[ ( x + 1 ) % 10, y ] );
-				Assert.Equal( new Vector3( x - 10, y - 5, 0 ), ShapeSlide.grid[ x, y ].position );
+				for ( int y = 0; y < 10; y++ )
+				{
+					Assert.Same( before[ x, y ], ShapeSlide.grid[ ( x + shift ) % 10, y ] );
+					Assert.Equal( new Vector3( x - 10, y - 5, 0 ), ShapeSlide.grid[ x, y ].position );
+				}
 			}
 		}
 	}

@@ -112,6 +112,11 @@ namespace UnityEngine
 		public static float Pow( float f, float p ) { return MathF.Pow( f, p ); }
 
 		/// <summary>
+		/// 1 for zero and above, else -1.
+		/// </summary>
+		public static float Sign( float f ) { return f >= 0 ? 1 : -1; }
+
+		/// <summary>
 		/// Rounds halves to even.
 		/// </summary>
 		public static int RoundToInt( float f ) { return (int)Math.Round( f ); }

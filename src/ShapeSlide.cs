@@ -454,9 +454,7 @@ public class ShapeSlide : MonoBehaviour
 	
 	static void WinIfSecondBoardFull()
 	{
-		// Despite its name, this flag is true when an empty cell exists; the board is full only
-		// when it stays false.
-		bool full = false;
+		bool hasEmptyCell = false;
 		
 		for ( int x = 0; x < me.dimensionSize; x++ )
 		{
@@ -464,12 +462,12 @@ public class ShapeSlide : MonoBehaviour
 			{
 				if ( !secondBoardGrid[ x, y ] )
 				{
-					full = true;
+					hasEmptyCell = true;
 				}
 			}
 		}
 		
-		if ( !full )
+		if ( !hasEmptyCell )
 		{
 			//Victory!
 			timeBonus = Mathf.Clamp( (int)( me.gameParTime - ( Time.time - gameStartTime ) ), 0, me.gameParTime );

@@ -507,12 +507,12 @@ public class ShapeSlide : MonoBehaviour
 	
 	static Vector3 GetPositionFromSecondBoardCoordinates( int x, int y )
 	{
-		float updateX = me.secondBoardX + x - me.dimensionSize / 2;
+		float worldX = me.secondBoardX + x - me.dimensionSize / 2;
 		// Same as -(dimensionSize / 2) with integer division. z -1 draws collected tiles in front
 		// of the board.
-		float updateY = me.dimensionSize / -2 + y;
+		float worldY = me.dimensionSize / -2 + y;
 		
-		return new Vector3( updateX, updateY, -1 );
+		return new Vector3( worldX, worldY, -1 );
 	}
 	
 	public static List<Transform> GetGridLine( IntVector2 coors, Axis axis )
